@@ -217,6 +217,12 @@ public class InAppPurchaseManager : MonoBehaviour
 
 	public void RestorePurchases ()
 	{
+		// The inventory query reports past purchases again
+		if (!managerState [(int)ManagerState.LoadingItems]) {
+			managerState [(int)ManagerState.LoadingItems] = true;
+			GoogleIAB.queryInventory (productIds);
+		}
+		Manager.instance.uiManager.HideMessage (3f);
 	}
 
 	private string FindSkuById (string _id)

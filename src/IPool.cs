@@ -1,0 +1,6 @@
+public interface IPool<T>
+{
+	T Get ();
+
+	void Return (T _object);
+}

@@ -1,0 +1,9 @@
+// Stand-in for NGUI's UIRoot: the UI's virtual screen height and the pixel-to-UI-unit factor.
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour
+{
+	public int manualHeight = 720;
+
+	public float pixelSizeAdjustment { get { return (float)manualHeight / Screen.height; } }
+}
