@@ -31,9 +31,19 @@ namespace UnityEngine
 			objects.Remove(_go);
 		}
 
-		internal static IEnumerable<GameObject> Scene()
+		// The scene's objects that are active in the hierarchy, parents first.
+		internal static List<GameObject> Active()
 		{
-			foreach (GameObject go in objects.ToArray()) if (go.inScene) yield return go;
+			List<GameObject> active = new List<GameObject>();
+			foreach (GameObject go in objects)
+				if (go.transform.parent == null && !go.asset && go.activeSelf) AddActive(go, active);
+			return active;
+		}
+
+		static void AddActive(GameObject _go, List<GameObject> _active)
+		{
+			_active.Add(_go);
+			foreach (Transform child in _go.transform.children) if (child.gameObject.activeSelf) AddActive(child.gameObject, _active);
 		}
 
 		public static void BeginLoad() { loading = true; }
@@ -41,9 +51,8 @@ namespace UnityEngine
 		public static void EndLoad()
 		{
 			loading = false;
-			foreach (GameObject go in Scene())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray()) Awaken(c);
+			foreach (GameObject go in Active())
+				foreach (Component c in go.components.ToArray()) Awaken(c);
 		}
 
 		public static void MakePrefab(GameObject _go)
@@ -132,10 +141,9 @@ namespace UnityEngine
 		static List<Behaviour> Running()
 		{
 			List<Behaviour> running = new List<Behaviour>();
-			foreach (GameObject go in Scene())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Behaviour && ((Behaviour)c).enabled && ((Behaviour)c).awoken) running.Add((Behaviour)c);
+			foreach (GameObject go in Active())
+				foreach (Component c in go.components)
+					if (c is Behaviour && ((Behaviour)c).enabled && ((Behaviour)c).awoken) running.Add((Behaviour)c);
 			return running;
 		}
 

@@ -50,10 +50,9 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (GameObject go in Host.Scene())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is T) return (T)(object)c;
+			foreach (GameObject go in Host.Active())
+				foreach (Component c in go.components)
+					if (c is T) return (T)(object)c;
 			return null;
 		}
 

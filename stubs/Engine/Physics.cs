@@ -103,10 +103,9 @@ namespace UnityEngine
 		static List<Collider> Colliders()
 		{
 			List<Collider> colliders = new List<Collider>();
-			foreach (GameObject go in Host.Scene())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
+			foreach (GameObject go in Host.Active())
+				foreach (Component c in go.components)
+					if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
 			return colliders;
 		}
 
@@ -258,10 +257,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in Host.Scene())
+				foreach (GameObject go in Host.Active())
 				{
 					Camera c = go.GetComponent<Camera>();
-					if (c != null && go.tag == "MainCamera" && c.enabled && go.activeInHierarchy) return c;
+					if (c != null && go.tag == "MainCamera" && c.enabled) return c;
 				}
 				return null;
 			}
