@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIGrid and UICenterOnChild: lays children out in a row; tells which child is centred.
+// Stand-in for NGUI's UIGrid and UICenterOnChild: lays children out in a row; tells which child is centred
+// (the first when enabled; the one in view stays centred when the grid repositions).
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -40,12 +41,18 @@ public class UICenterOnChild : MonoBehaviour
 
 	void OnEnable()
 	{
+		centeredObject = null;
 		Recenter();
 	}
 
-	// Centres the first active child, if there is one.
+	// Centres the child in view again (after a reposition), else the first active child, if there is one.
 	public void Recenter()
 	{
+		if (centeredObject != null && centeredObject.activeSelf && centeredObject.transform.parent == transform)
+		{
+			CenterOn(centeredObject.transform);
+			return;
+		}
 		foreach (Transform t in transform)
 		{
 			if (t.gameObject.activeSelf)
