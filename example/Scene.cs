@@ -53,6 +53,8 @@ public partial class Scene
 		}
 		UI = _manager.GetComponent<UIManager>();
 		BuildUi(_manager);
+		// the sign-in button's caption as the scene has it
+		UI.labelLogIn.text = Localization.Get("LogIn");
 		BuildPlayer();
 		BuildPrefabs(_manager.GetComponent<PoolManager>(), _manager.GetComponent<InventoryManager>());
 	}

@@ -129,6 +129,7 @@ public class GameManager : MonoBehaviour
 	{
 		// The rooms of the run before go in every mode, a level places its own
 		ReturnRooms ();
+		ReturnBackground ();
 		stopWatchRunning = false;
 
 		if (gameMode == 1 || gameMode == 2) {
@@ -286,10 +287,7 @@ public class GameManager : MonoBehaviour
 
 	public void InitBackground ()
 	{
-		foreach (GameObject _item in backgroundItems) {
-			_item.GetComponent<BackgroundItemContainerScript> ().Deactivate ();
-		}
-		backgroundItems.Clear ();
+		ReturnBackground ();
 
 		for (int i = 0; i < backgroundItemCount; i++) {
 			GameObject _item = Manager.instance.poolManager.getBackgroundItem1 ();
@@ -303,6 +301,14 @@ public class GameManager : MonoBehaviour
 
 			backgroundItems.Add (_item);
 		}
+	}
+
+	private void ReturnBackground ()
+	{
+		foreach (GameObject _item in backgroundItems) {
+			_item.GetComponent<BackgroundItemContainerScript> ().Deactivate ();
+		}
+		backgroundItems.Clear ();
 	}
 
 	// STOPWATCH

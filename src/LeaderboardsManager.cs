@@ -80,7 +80,7 @@ public class LeaderboardsManager : MonoBehaviour
 	{
 		leaderboards = new Leaderboard[] {
 			new Leaderboard ("YOUR_LEADERBOARD_ID_1", 0, false, 1, 0),
-			new Leaderboard ("YOUR_LEADERBOARD_ID_2", 0, false, 1, 0),
+			new Leaderboard ("YOUR_LEADERBOARD_ID_2", 0, false, 2, 0),
 			new Leaderboard ("YOUR_LEADERBOARD_ID_3", 1, false, 3, 1),
 			new Leaderboard ("YOUR_LEADERBOARD_ID_4", 1, false, 3, 2),
 			new Leaderboard ("YOUR_LEADERBOARD_ID_5", 1, false, 3, 3),

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIGrid and UICenterOnChild: lays children out in a row; tells which child is centred
-// (the first when enabled; the one in view stays centred when the grid repositions).
+// (the one in view stays centred when enabled again or when the grid repositions; the first after a scroll reset).
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -37,11 +37,10 @@ public class UICenterOnChild : MonoBehaviour
 
 	public OnCenterCallback onCenter;
 
-	public GameObject centeredObject { get; private set; }
+	public GameObject centeredObject { get; internal set; }
 
 	void OnEnable()
 	{
-		centeredObject = null;
 		Recenter();
 	}
 

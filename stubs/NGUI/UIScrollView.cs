@@ -26,9 +26,11 @@ public class UIScrollView : MonoBehaviour
 		home = panel.transform.localPosition;
 	}
 
-	// Stops any spring and puts the panel back where it started.
+	// Stops any spring and puts the panel back where it started, so the first item is in view.
 	public void ResetPosition()
 	{
+		UICenterOnChild c = GetComponentInChildren<UICenterOnChild>();
+		if (c != null) c.centeredObject = null;
 		GameObject go = panel.cachedGameObject;
 		SpringPanel sp = go.GetComponent<SpringPanel>();
 		if (sp != null) sp.enabled = false;

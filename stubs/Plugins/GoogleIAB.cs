@@ -8,6 +8,11 @@ namespace Prime31
 	{
 		static List<GooglePurchase> purchases = new List<GooglePurchase>();
 
+		static GoogleIAB()
+		{
+			Host.Resetting += purchases.Clear;
+		}
+
 		public static void setAutoVerifySignatures(bool _verify)
 		{
 			Debug.Log("GoogleIAB: verify signatures " + _verify);

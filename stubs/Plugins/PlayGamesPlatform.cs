@@ -11,6 +11,11 @@ namespace GooglePlayGames
 		public static bool DebugLogEnabled;
 
 		static PlayGamesPlatform instance;
+
+		static PlayGamesPlatform()
+		{
+			Host.Resetting += () => instance = null;
+		}
 		public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
 
 		bool signedIn;
