@@ -29,8 +29,7 @@ public class UIScrollView : MonoBehaviour
 	// Stops any spring and puts the panel back where it started, so the first item is in view.
 	public void ResetPosition()
 	{
-		UICenterOnChild c = GetComponentInChildren<UICenterOnChild>();
-		if (c != null) c.centeredObject = null;
+		foreach (UICenterOnChild c in GetComponentsInChildren<UICenterOnChild>(true)) c.centeredObject = null;
 		GameObject go = panel.cachedGameObject;
 		SpringPanel sp = go.GetComponent<SpringPanel>();
 		if (sp != null) sp.enabled = false;
