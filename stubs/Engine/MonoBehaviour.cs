@@ -1,5 +1,5 @@
 // Stand-in for the engine's MonoBehaviour and its coroutines: started by name or from an IEnumerator, waiting
-// a frame (null or 0), WaitForSeconds in scaled time, WaitForSecondsRealtime, or a nested coroutine; they stop
+// a frame (null or 0), WaitForSeconds in scaled time, or a nested coroutine; they stop
 // when the GameObject is deactivated.
 using System;
 using System.Collections;
@@ -38,11 +38,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == _methodName) c.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator _routine)
-		{
-			foreach (Coroutine c in coroutines.ToArray()) if (c.routine == _routine) c.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
@@ -55,12 +50,6 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float _seconds) { seconds = _seconds; }
-	}
-
-	public class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSecondsRealtime(float _seconds) { seconds = _seconds; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -83,7 +72,6 @@ namespace UnityEngine
 		{
 			if (lastFrame == Time.frameCount) return false;
 			if (waitingFor is WaitForSeconds) return Time.time >= resumeAt;
-			if (waitingFor is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= resumeAt;
 			if (waitingFor is Coroutine) return ((Coroutine)waitingFor).done;
 			return true;
 		}
@@ -109,7 +97,6 @@ namespace UnityEngine
 			}
 			waitingFor = routine.Current;
 			if (waitingFor is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)waitingFor).seconds;
-			if (waitingFor is WaitForSecondsRealtime) resumeAt = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)waitingFor).seconds;
 		}
 	}
 }

@@ -249,7 +249,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -287,7 +286,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return position0; } set { position0 = value; } }
 		public Quaternion localRotation { get { return rotation0; } set { rotation0 = value; } }
 		public Vector3 localScale { get { return scale0; } set { scale0 = value; } }
-		public Vector3 localEulerAngles { get { return rotation0.eulerAngles; } set { rotation0 = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{

@@ -7,10 +7,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Impulse }
 
 	[Flags]
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14 }
 
 	public class Rigidbody : Component
 	{
@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public bool detectCollisions = true;
@@ -29,9 +28,7 @@ namespace UnityEngine
 		public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force)
 		{
 			if (_mode == ForceMode.Force) force += _force;
-			else if (_mode == ForceMode.Acceleration) force += _force * mass;
-			else if (_mode == ForceMode.Impulse) impulse += _force;
-			else impulse += _force * mass;
+			else impulse += _force;
 		}
 
 		public void AddTorque(Vector3 _torque) { angularVelocity += _torque / mass * Time.deltaTime; }
@@ -85,11 +82,7 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics
@@ -164,7 +157,6 @@ namespace UnityEngine
 			if (_body.useGravity) v += gravity * _dt;
 			v += _body.force / _body.mass * _dt + _body.impulse / _body.mass;
 			v *= Mathf.Clamp01(1f - _body.drag * _dt);
-			_body.angularVelocity *= Mathf.Clamp01(1f - _body.angularDrag * _dt);
 			_body.force = _body.impulse = Vector3.zero;
 			if ((_body.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
 			if ((_body.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
@@ -222,7 +214,7 @@ namespace UnityEngine
 				if (enter < nearest)
 				{
 					nearest = enter;
-					_hit = new RaycastHit { point = _origin + dir * enter, normal = -dir, distance = enter, collider = c };
+					_hit = new RaycastHit { collider = c };
 				}
 			}
 			return nearest <= _maxDistance;
