@@ -432,15 +432,14 @@ public class RoomScript : MonoBehaviour {
         else if (type == (int)RoomType.CubesNormal && _centerOk == false)
         {
             // Random.Range with int arguments excludes the upper bound. With the seven positions
-            // of this type this picks 1 to 5 and skips the centre at 0. The last entry is never
-            // picked here or in the other branch.
-            position = doorTriggerPositions[UnityEngine.Random.Range(1, doorTriggerPositions.Length-1)];
+            // of this type this picks 1 to 6 and skips the centre at 0.
+            position = doorTriggerPositions[UnityEngine.Random.Range(1, doorTriggerPositions.Length)];
         }
         else
         {
-            // Picks from index 0 up to Length-2, because the int upper bound of Random.Range is
+            // Picks from index 0 up to Length-1, because the int upper bound of Random.Range is
             // exclusive.
-            position = doorTriggerPositions[UnityEngine.Random.Range(0, doorTriggerPositions.Length-1)];
+            position = doorTriggerPositions[UnityEngine.Random.Range(0, doorTriggerPositions.Length)];
         }
 
         return position;

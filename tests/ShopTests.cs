@@ -95,7 +95,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void PurchaseMarksTheBallBoughtAndRestoringSavesItAgain()
+	public void PurchaseMarksTheBallBoughtRestoringSavesItAgainAndItCanBeChosen()
 	{
 		OpenShop();
 		Show(38);
@@ -114,7 +114,12 @@ public class ShopTests : GameTest
 		Assert.True(Storage.LoadLong(Ball27) > 0);
 		scene.Wait(3.1f);
 		Assert.False(Open(UI.panelMessage));
-		Assert.Null(scene.Tap("BackClicked"));
+		// the bought ball is chosen like a won one, from the clock's next second (its purchase time must be past)
+		System.Threading.Thread.Sleep(1000);
+		Tap("InventoryItemClicked");
+		scene.Wait(1f);
+		Assert.Equal(27, Ball().id);
+		Assert.Equal(27, Storage.LoadInt("selectedItem"));
 	}
 
 	[Fact]
