@@ -197,7 +197,8 @@ public partial class Scene
 		Host.Wait(_seconds);
 	}
 
-	// The screen: open menus and dialogs, buttons that take a tap, visible labels, and during play the ball and triggers.
+	// The screen: open menus, dialogs and stars, buttons that take a tap, visible labels, toggles and sliders, the
+	// background items that are up, and during play the ball and triggers.
 	public string Show()
 	{
 		StringBuilder _text = new StringBuilder("open:");
@@ -205,7 +206,8 @@ public partial class Scene
 			GameObject _object = _field.GetValue(UI) as GameObject;
 			string _name = _field.Name;
 			if (_object != null && _object.activeInHierarchy && (_name.StartsWith("menu") || _name.StartsWith("submenu")
-				|| _name.StartsWith("group") || _name == "panelMessage" || _name == "goTransition" || _name == "labelCalibrating")) {
+				|| _name.StartsWith("group") || _name == "panelMessage" || _name == "goTransition" || _name == "labelCalibrating"
+				|| _name.StartsWith("gameEndLevelCompletedStar"))) {
 				_text.Append(' ').Append(_name);
 			}
 		}
@@ -220,6 +222,18 @@ public partial class Scene
 			if (_label.text != "") {
 				_text.Append('\n').Append(_label.name).Append(": ").Append(_label.text.Replace('\n', ' '));
 			}
+		}
+		foreach (FieldInfo _field in typeof(UIManager).GetFields()) {
+			Component _control = _field.GetValue(UI) as Component;
+			if ((_control is UIToggle || _control is UISlider) && _control.gameObject.activeInHierarchy) {
+				_text.Append('\n').Append(_field.Name).Append(": ").Append(_control is UIToggle ? (((UIToggle)_control).value ? "on" : "off")
+					: ((UISlider)_control).value.ToString("0.00", CultureInfo.InvariantCulture));
+			}
+		}
+		int _background = ((List<GameObject>)typeof(GameManager).GetField("backgroundItems", BindingFlags.Instance | BindingFlags.NonPublic)
+			.GetValue(Manager.gameManager)).Count;
+		if (_background > 0) {
+			_text.Append("\nbackground: ").Append(_background);
 		}
 		bool _alive = (bool)typeof(PlayerScript).GetField("alive", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Player);
 		if (Manager.gameManager.gameState == 2 || _alive) {

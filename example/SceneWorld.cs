@@ -1,5 +1,5 @@
-// The start's 3D part: the player and the prefabs PoolManager pools, as blank boxes and spheres sized as
-// geometry.md says (floor top at local y 0.9 over a 5 x 5 area, ball of radius 0.5).
+// The start's 3D part: the player and the prefabs PoolManager pools, as blank boxes and spheres (floor top at
+// local y 0.9 over a 5 x 5 area, ball of radius 0.5).
 using System.Collections.Generic;
 using UnityEngine;
 
