@@ -443,7 +443,7 @@ public class InventoryManager : MonoBehaviour
 		// Unlock items based on score
 		if (_itemIDs.Count > 0) {
 			if (OnInventoryItemsUnlocked != null) {
-				OnInventoryItemsUnlocked (_itemIDs.Count);
+				OnInventoryItemsUnlocked (_itemIDs.FindAll (_id => !PlayerOwnsInventoryItem (_id)).Count);
 			}
 			int _firstItem = 0;
 			foreach (int _itemID in _itemIDs) {

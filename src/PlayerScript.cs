@@ -406,6 +406,9 @@ public class PlayerScript : MonoBehaviour {
 		if (OnPlayerExplode != null) OnPlayerExplode(playerTransform.position);
 
 		alive = false;
+		if (soundBallRoll != null) {
+			soundBallRoll.Stop();
+		}
 		playerRigidBody.velocity = playerRigidBody.angularVelocity = Vector3.zero;
 		playerRigidBody.isKinematic = true;
 		playerTrail.SetActive(false);

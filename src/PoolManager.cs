@@ -123,10 +123,9 @@ public class PoolManager: MonoBehaviour
         if (itemsCount > 0)
         {
             //get all prefab scripts for faster id access
-            InventoryItemScript[] inventoryItemsScripts = new InventoryItemScript[itemsCount];
-            // Assumes prefabInventoryItems holds at least itemsCount entries. Only the first
-            // itemsCount prefabs are ever searched for a matching id.
-            for(int prefabsLoop = 0; prefabsLoop < itemsCount; prefabsLoop++)
+            InventoryItemScript[] inventoryItemsScripts = new InventoryItemScript[prefabInventoryItems.Length];
+            // Every prefab is searched for a matching id, however many items are active.
+            for(int prefabsLoop = 0; prefabsLoop < prefabInventoryItems.Length; prefabsLoop++)
             {
                 inventoryItemsScripts[prefabsLoop] = prefabInventoryItems[prefabsLoop].GetComponent<InventoryItemScript>();
             }
@@ -142,7 +141,7 @@ public class PoolManager: MonoBehaviour
                 int itemId = inventoryItemOrder[activeItemsLoop];
 
                 //we loop all prefabs to get the prefab
-                for (int prefabsLoop = 0; prefabsLoop < itemsCount; prefabsLoop++)
+                for (int prefabsLoop = 0; prefabsLoop < prefabInventoryItems.Length; prefabsLoop++)
                 {
                     //if is what we search
                     if (inventoryItemsScripts[prefabsLoop].id == itemId)

@@ -23,10 +23,10 @@ public class SocialMediaManager: MonoBehaviour
     }
 
     /// <summary>
-    /// Both networks share this text, so the most recent post request sets what a pending login
-    /// will send.
+    /// Each network keeps its own text, so a pending login sends what was asked of that network.
     /// </summary>
     private string textToPost = string.Empty; // text to post through social network
+    private string tweetToPost = string.Empty; // text to tweet
 	private string titleToPost = string.Empty; // title to post through social network
 
     /**
@@ -97,7 +97,7 @@ public class SocialMediaManager: MonoBehaviour
         managerState[(int)ManagerState.TwitterLoggingIn] = false; // logging in complete
         if(managerState[(int)ManagerState.TwitterPosting])
         {
-            Tweet(textToPost);
+            Tweet(tweetToPost);
         }
     }
 
@@ -291,7 +291,7 @@ public class SocialMediaManager: MonoBehaviour
         {
             managerState[(int)ManagerState.TwitterPosting] = true;  // sending state
             Manager.instance.uiManager.ShowMessage(Localization.Get("ConnectingToTwitter"));
-            textToPost = _text; // twitter text to post
+            tweetToPost = _text; // twitter text to post
 
             // When not logged in, the tweet is sent later from OnTwitterLoginSucceeded.
             if(!TwitterAndroid.isLoggedIn())

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -103,6 +104,18 @@ public class EndlessModeTests : GameTest
 		}
 	}
 
+	// Through the rooms to the first one with a wall (layer 13), which it returns.
+	Transform WallAhead()
+	{
+		Transform _wall = null;
+		for (int i = 0; i < 10 && _wall == null; i++) {
+			Assert.True(PassDoor(), "door " + i);
+			_wall = Triggers("DoorTrigger")[0].transform.parent.Cast<Transform>().FirstOrDefault(_t => _t.gameObject.layer == 13);
+		}
+		Assert.NotNull(_wall);
+		return _wall;
+	}
+
 	// Through the same rooms in both modes (same seed) to the first room with a wall, which the ball then touches.
 	[Fact]
 	public void TouchingAWallEndsTheRunOnlyInMode2()
@@ -114,12 +127,7 @@ public class EndlessModeTests : GameTest
 				Tap("MenuLogInClicked");
 			}
 			StartEndless(_mode);
-			Transform _wall = null;
-			for (int i = 0; i < 10 && _wall == null; i++) {
-				Assert.True(PassDoor(), "door " + i);
-				_wall = Triggers("DoorTrigger")[0].transform.parent.Cast<Transform>().FirstOrDefault(_t => _t.gameObject.layer == 13);
-			}
-			Assert.NotNull(_wall);
+			Transform _wall = WallAhead();
 			// under 5, so no continue offer
 			SetScore(1);
 			string _log = Log();
@@ -203,6 +211,26 @@ public class EndlessModeTests : GameTest
 		Assert.False(Open(UI.menuContinueGame));
 		Assert.True(Open(UI.menuGameEnd));
 		Assert.Equal(_score.ToString(), UI.labelGameEndEndlessScore.text);
+	}
+
+	// A wall hit in mode 2 stops the rolling sound, so after watching the video only the new one plays.
+	[Fact]
+	public void AfterAWallHitAndAContinueOneRollingSoundPlays()
+	{
+		scene.Manager.storageManager.SaveBool("instructions2", true);
+		Restart();
+		StartEndless(2);
+		Transform _wall = WallAhead();
+		SetScore(5);
+		string _log = Log();
+		Assert.True(RollTo(() => _wall.position, 0.1f, 2f, () => (_log += Log()).Contains("play HitObject")));
+		scene.Wait(1.5f);
+		Assert.True(Open(UI.menuContinueGame));
+		Tap("ContinueGameWatchVideoClicked");
+		scene.Wait(4.5f);
+		_log += Log();
+		Assert.Equal(2, Regex.Matches(_log, "play BallRoll").Count);
+		Assert.Single(Regex.Matches(_log, "stop BallRoll"));
 	}
 
 	[Fact]

@@ -23,6 +23,19 @@ public class RuleTests : GameTest
 		Assert.True(_first != _second && _second != _third && _first != _third);
 	}
 
+	// With more ball prefabs than active balls, each active ball still finds its own prefab, wherever it stands.
+	[Fact]
+	public void EachActiveBallFindsItsPrefabAmongMorePrefabs()
+	{
+		PoolManager _pool = scene.Manager.poolManager;
+		GameObject _spare = new GameObject("SpareBall");
+		_spare.AddComponent<InventoryItemScript>().id = 99;
+		_pool.prefabInventoryItems = new[] { _spare }.Concat(_pool.prefabInventoryItems).ToArray();
+		typeof(PoolManager).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_pool, null);
+		int _last = scene.Manager.inventoryManager.GetInventoryItemOrder().Last();
+		Assert.Equal(_last, _pool.getInventoryItem(_last).GetComponent<InventoryItemScript>().id);
+	}
+
 	// Every text the game asks for by a written key, and every ball's title and description, has a row in the file.
 	[Fact]
 	public void EveryTextIsInTheLocalizationFile()
