@@ -268,8 +268,8 @@ public class UIManager : MonoBehaviour {
 	void Awake () {
 
 		// initialize manager state stuff
-		int mgrstates = System.Enum.GetNames(typeof(ManagerState)).Length;
-		managerState = new bool[mgrstates];
+		int managerStatesCount = System.Enum.GetNames(typeof(ManagerState)).Length;
+		managerState = new bool[managerStatesCount];
 		for (int i = 0; i < managerState.Length; i ++ ) {
 			managerState[i] = false;
 		}
@@ -311,9 +311,9 @@ public class UIManager : MonoBehaviour {
 		
 		// The reward duration text is shown on both the watch button and the watch-video prompt.
 		// OnVideoAdDisableTimeEnded rebuilds the button text once the reward time ends.
-		string desctext = Manager.instance.adManager.GetVideoDisableTimeText();
-		labelButtonWatch.text = desctext + " " + Localization.Get("Minutes");
-		labelMenuWatchVideoMessage.text = Localization.Get("WatchVideoMessageStart") + "\n[ff5e3a]" + desctext + " " + Localization.Get("Minutes") + "?[-]";
+		string videoDisableTimeText = Manager.instance.adManager.GetVideoDisableTimeText();
+		labelButtonWatch.text = videoDisableTimeText + " " + Localization.Get("Minutes");
+		labelMenuWatchVideoMessage.text = Localization.Get("WatchVideoMessageStart") + "\n[ff5e3a]" + videoDisableTimeText + " " + Localization.Get("Minutes") + "?[-]";
 		
 		NGUITools.SetActive(menuInAppRestoreButton, false);
 		NGUITools.SetActive(buttonGameEndGameCenter, false);
@@ -1051,9 +1051,9 @@ public class UIManager : MonoBehaviour {
 
 		if (levelButtonScripts != null) {
 			
-			int levelbuttons = levelButtonScripts.Length;
+			int levelButtonCount = levelButtonScripts.Length;
 			
-			for (int i = 0; i < levelbuttons; i ++) {
+			for (int i = 0; i < levelButtonCount; i ++) {
 				if (levelButtonScripts[i].level == _level) {
 					
 					levelButtonScripts[i].SetLevelButtonLock(false);
@@ -1066,9 +1066,9 @@ public class UIManager : MonoBehaviour {
 
 		if (levelButtonScripts != null) {
 			
-			int levelbuttons = levelButtonScripts.Length;
+			int levelButtonCount = levelButtonScripts.Length;
 			
-			for (int i = 0; i < levelbuttons; i ++) {
+			for (int i = 0; i < levelButtonCount; i ++) {
 				if (levelButtonScripts[i].level == _level) {
 					
 					levelButtonScripts[i].SetStarsIcons(_stars);
@@ -1287,18 +1287,18 @@ public class UIManager : MonoBehaviour {
 				OnPlaySoundButtonClick();
 			}
 			
-			int currentlvl = Manager.instance.levelManager.currentLevel;
+			int currentLevel = Manager.instance.levelManager.currentLevel;
 
 			// The next level is loaded only if its data exists. The flag is cleared right away
 			// either way, so a click past the last level can be repeated.
-			if (Manager.instance.levelManager.GetLevelData(currentlvl+1) != null) {
-				Manager.instance.levelManager.LoadLevel(currentlvl+1);
+			if (Manager.instance.levelManager.GetLevelData(currentLevel+1) != null) {
+				Manager.instance.levelManager.LoadLevel(currentLevel+1);
 			}
 			
 			// enable for repeated clicks
 			managerState[(int)ManagerState.PlayClicked] = false;
 			
-			Manager.instance.analyticsManager.LogEvent("Play_Next_Level_" + (currentlvl + 1));
+			Manager.instance.analyticsManager.LogEvent("Play_Next_Level_" + (currentLevel + 1));
 
 		}
 	}
@@ -1315,16 +1315,16 @@ public class UIManager : MonoBehaviour {
 		if (gameMode == 3) {
 
 			// force onCenter update
-			GameObject _temp = goFocusedLevelItem;
+			GameObject _focusedLevelItem = goFocusedLevelItem;
 			goFocusedLevelItem = null;
-			OnCenterLevels(_temp);
+			OnCenterLevels(_focusedLevelItem);
 
 		} else if (gameMode == 1 || gameMode == 2) {
 
 			// force onCenter update
-			GameObject _temp = goFocusedEndlessItem;
+			GameObject _focusedEndlessItem = goFocusedEndlessItem;
 			goFocusedEndlessItem = null;
-			OnCenterEndless(_temp);
+			OnCenterEndless(_focusedEndlessItem);
 
 		}
 
@@ -1742,12 +1742,12 @@ public class UIManager : MonoBehaviour {
 			textFacebook = Localization.Get("FacebookScoreMessage1");
 			
 			if (_newHighscore) {
-				int randomnit = UnityEngine.Random.Range(1, 6);
-				labelGameEndTitle.text = Localization.Get("NewBestText" + randomnit);
+				int newBestTextIndex = UnityEngine.Random.Range(1, 6);
+				labelGameEndTitle.text = Localization.Get("NewBestText" + newBestTextIndex);
 				
 				labelGameEndEndlessScore.text = labelGameEndEndlessBest.text = _playerBest.ToString();
 				labelGameEndEndlessBestTitle.text = Localization.Get("NewBest");
-				textTwitter = Localization.Get("TwitterScoreMessageNewBestText" + randomnit) + " " + Localization.Get("TwitterScoreMessageStart") + " " + _playerBest + " " + Localization.Get("TwitterScoreMessageGameMode" + _gameMode) + " ";
+				textTwitter = Localization.Get("TwitterScoreMessageNewBestText" + newBestTextIndex) + " " + Localization.Get("TwitterScoreMessageStart") + " " + _playerBest + " " + Localization.Get("TwitterScoreMessageGameMode" + _gameMode) + " ";
 				textTwitter = textTwitter + Localization.Get("TwitterScoreMessageEndAndroid");
 
 			} else {
