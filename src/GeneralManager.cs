@@ -34,7 +34,7 @@ public class GeneralManager : MonoBehaviour
 	public DateTime UnixTimestampToDatetime (long _unixtimestamp)
 	{
 		DateTime dtDateTime = new DateTime (1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-		dtDateTime = dtDateTime.AddSeconds ((double)_unixtimestamp).ToLocalTime ();
+		dtDateTime = dtDateTime.AddSeconds (_unixtimestamp).ToLocalTime ();
 		return dtDateTime;
 	}
 

@@ -243,7 +243,7 @@ public class InventoryManager : MonoBehaviour
 						inventoryItemObjects [i] = _inventoryItem;
 
 						// Set focus on first item
-						bool _focusCamera = (i == 0) ? true : false;
+						bool _focusCamera = i == 0;
 						InitInventoryItemContainer (inventoryItemContainerScripts [i], _inventoryItemId, _inventoryItem, _focusCamera);
 					}
 				}
@@ -268,7 +268,7 @@ public class InventoryManager : MonoBehaviour
 						_inventoryItem = Manager.instance.poolManager.getInventoryItem (_inventoryItemId);
 						if (_inventoryItem != null) {
 							inventoryItemObjects [i] = _inventoryItem;
-							bool _focusCamera = (i == 0) ? true : false;
+							bool _focusCamera = i == 0;
 							InitInventoryItemContainer (inventoryItemContainerScripts [i], _inventoryItemId, _inventoryItem, _focusCamera);
 						}
 					}

@@ -229,7 +229,7 @@ public class PlayerScript : MonoBehaviour {
 		calibrating = false;
 		movement = Vector3.zero;
 		alive = true;
-		// On a first play the instructions are shown instead, so the gameState is not set to 2 and
+		// On a first play the instructions are shown instead, so the gameState is not set to Playing and
 		// no sound or stopwatch starts.
 		if (playerHasSeenInstructions) {
 			if (Manager.instance.uiManager.GetBackground()) {
@@ -245,7 +245,7 @@ public class PlayerScript : MonoBehaviour {
 				Manager.instance.gameManager.StartStopWatch();
 			}
 
-			Manager.instance.gameManager.gameState = 2;
+			Manager.instance.gameManager.gameState = GameManager.GameState.Playing;
 		} else {
 			Manager.instance.uiManager.ShowInstructions();
 		}
@@ -266,7 +266,7 @@ public class PlayerScript : MonoBehaviour {
 				soundBallRoll.volumeItem = 0;
 			}
 
-		Manager.instance.gameManager.gameState = 2;
+		Manager.instance.gameManager.gameState = GameManager.GameState.Playing;
 	}
 	private void OnPlayerActivatedDoor (int _index) {
 		if (_index == 0) {

@@ -805,7 +805,7 @@ public class RoomScript : MonoBehaviour {
             time = Manager.instance.gameManager.GetFloorAnimationStep2Duration();
 
             //Animate floor backwards?
-            reversed = (UnityEngine.Random.value < 0.5f) ? false : true;
+            reversed = UnityEngine.Random.value >= 0.5f;
 
             if ( reversed)
             {
